@@ -19,5 +19,9 @@ check() {
 # No port passes the probe: the program ends by itself although its input stays open.
 check "no device" "$(timeout 20 "$app" < <(sleep 30); echo "exit $?")" "exit 0"
 
+# With the device: it is found, exactly '9' makes it vibrate, and 'end' stops the program.
+check "device" "$(printf '9\n\n90\n9\nend\n' | timeout 60 stubs/device.py "$app"; echo "exit $?")" \
+    "$(printf 'vibrate\nvibrate\nexit 0')"
+
 echo "$passed passed, $failed failed"
 [ "$failed" = 0 ]
