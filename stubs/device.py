@@ -27,9 +27,9 @@ def main(command):
         subprocess.run(['gcc', '-shared', '-fPIC', '-o', lib, source, '-ldl'], check=True)
         master, slave = pty.openpty()
         tty.setraw(slave)
+        os.symlink(os.ttyname(slave), LINK)
         reader = threading.Thread(target=receive, args=(master,))
         reader.start()
-        os.symlink(os.ttyname(slave), LINK)
         try:
             env = dict(os.environ, LD_PRELOAD=lib)
             run = subprocess.Popen(['unshare', '-m', 'sh', '-c', PLUG, 'sh', *command], env=env)
