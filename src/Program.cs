@@ -21,12 +21,13 @@ namespace VibeManApp
                 while (true)
                 {
                     var Input = Console.ReadLine();
-                    // Only exact "9" and "end" act; other input is ignored.
+                    // Only exact "9" and "end" act, and the end of input stops as "end" does; other
+                    // input is ignored.
                     if (Input == "9")
                     {
                         Vibe.Vibration();
                     }
-                    else if (Input == "end")
+                    else if (Input == "end" || Input == null)
                     {
                         break;
                     }

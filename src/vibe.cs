@@ -24,6 +24,8 @@ namespace VibeManApp
                 // accepted one.
                 if (!IsOpend)
                 {
+                    // The port of the previous probe is released before the next one is made.
+                    this.Port.Close();
                     this.Port = new SerialPort(i, 9600, Parity.None, 8, StopBits.One);
                     this.Port.Handshake = Handshake.None;
                     this.Port.ReadTimeout = 2000;
@@ -33,9 +35,10 @@ namespace VibeManApp
                     // The count restarts for each port, so marks seen on an earlier port never add
                     // to this one.
                     Count = 0;
-                    Port.Open();
                     try
                     {
+                        // Opening a port that is in use or denied throws into the same catch.
+                        Port.Open();
                         // At most 255 bytes are read per port; a read that gets nothing within
                         // 2000 ms throws, and the catch moves on to the next port.
                         for (int j = 0; j < 255; j++)
