@@ -25,7 +25,7 @@ namespace VibeManApp
                 if (!IsOpend)
                 {
                     // The port of the previous probe is released before the next one is made.
-                    this.Port.Close();
+                    PortClose();
                     this.Port = new SerialPort(i, 9600, Parity.None, 8, StopBits.One);
                     this.Port.Handshake = Handshake.None;
                     this.Port.ReadTimeout = 2000;

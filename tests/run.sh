@@ -23,7 +23,7 @@ check "no device" "$(timeout 20 "$app" < <(sleep 30); echo "exit $?")" "exit 0"
 check "device" "$(printf '9\n\n90\n9\nend\n' | timeout 60 stubs/device.py "$app"; echo "exit $?")" \
     "$(printf 'vibrate\nvibrate\nexit 0')"
 
-# A listed port that denies access (/dev/null, made after the device, so listed first) is passed over.
+# A listed port that denies access (/dev/null, made after the device, so listed first) is skipped.
 check "port denied" "$(printf '9\nend\n' | timeout 60 stubs/device.py \
     sh -c 'mkdir -p /sys/class/tty/null/device/tty && exec "$0"' "$app"; echo "exit $?")" \
     "$(printf 'vibrate\nexit 0')"
