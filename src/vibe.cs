@@ -43,7 +43,7 @@ namespace VibeManApp
                         // 2000 ms throws, and the catch moves on to the next port.
                         for (int j = 0; j < 255; j++)
                         {
-                            if ((UInt16)Port.ReadByte() == 44)
+                            if (Port.ReadByte() == 44)
                             {
                                 Count++;
                             }
