@@ -17,8 +17,7 @@ namespace VibeManApp
         /// </summary>
         public void PortOpen()
         {
-            var Ports = SerialPort.GetPortNames();
-            foreach (var i in Ports)
+            foreach (var i in SerialPort.GetPortNames())
             {
                 // Once a port is accepted, the other ports are skipped and Port stays on the
                 // accepted one.
